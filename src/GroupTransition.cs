@@ -52,9 +52,9 @@ namespace Welrodex.App.Model
             get => !string.IsNullOrWhiteSpace(_label) ? _label : TransitionName;
             set
             {
-                // Setting empty or the current label clears it, so Label falls back to
+                // Setting empty or the transition name clears it, so Label falls back to
                 // TransitionName and no duplicate is stored.
-                if (string.IsNullOrWhiteSpace(value) || value == _label)
+                if (string.IsNullOrWhiteSpace(value) || value == TransitionName)
                 {
                     _label = null;
                 }

@@ -8,7 +8,7 @@ namespace Welrodex.App.Model
     public static class PropertyPrinter
     {
         public static string Print(
-            Property property, Workflow workflow,  ConditionPrintStrategy strategy, IPrinterDialect dialect,
+            this Property property, Workflow workflow,  ConditionPrintStrategy strategy, IPrinterDialect dialect,
             IList<Workflow> externalWorkflows = null, IList<Property> parameters = null, Property target = null)
         {
             // When a workflow is given, its object name is prefixed. For example, "Order" and

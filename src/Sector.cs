@@ -1,3 +1,5 @@
+using Welrodex.App.Model.Helpers;
+
 namespace Welrodex.App.Model
 {
     /// <summary>

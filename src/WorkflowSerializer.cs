@@ -36,8 +36,8 @@ namespace Welrodex.App.Model
             string objectName = header[1].Trim(TrimChars);
             string? symbol = header.Length > 2 ? header[2].Trim(TrimChars) : null;
             // Interfaces are the fourth header field, comma separated. The list is empty when the
-            // field is absent.
-            List<string> interfaces = header.Length > 3 ? header[3].Split(",").Select(i => i.Trim(TrimChars)).ToList() : new();
+            // field is absent or blank.
+            List<string> interfaces = header.Length > 3 ? header[3].Split(",").Select(i => i.Trim(TrimChars)).Where(i => !string.IsNullOrEmpty(i)).ToList() : new();
 
             //Currency
             string currency = parts[1].Trim(TrimChars);
@@ -292,7 +292,7 @@ namespace Welrodex.App.Model
                         var externalTransition = new Transition() { Name = routeParts[^2], Properties = parameterMaps.Select(x => x.ExternalParameter).ToList() };
                         TransitionMap transitionMap = new TransitionMap{
                             ExternalTransition =externalTransition, 
-                            ExternalWorkflow = new Workflow{ProjectName = routeParts[^3], Transitions = new(){externalTransition }},
+                            ExternalWorkflow = new Workflow{ProjectName = routeParts[^3], Transitions = new List<Transition>(){externalTransition }},
                             SelectedChain= Enum.Parse<Blockchain>(routeParts[0]),
                             SelectedBlockchainKind= Enum.Parse<BlockchainKind>(routeParts[1]),
                             Address = string.Join('.', routeParts[2..^3]),
@@ -371,7 +371,7 @@ namespace Welrodex.App.Model
                     toState = new ConditionalState { 
                         TrueState = toState as State, 
                         FalseState = workflow.States.Single(x => x.Name == condition[2]),
-                        Condition = condition[1],
+                        Condition = Decode(condition[1]),
                         Name= condition[0]
                     };
                 }
@@ -611,7 +611,7 @@ namespace Welrodex.App.Model
                 //Description
                 if (!string.IsNullOrWhiteSpace(transition.Description))
                 {
-                    sb.Append($"+ DESCRIPTION({HttpUtility.HtmlEncode(transition.Description.Trim(TrimChars))})");
+                    sb.Append($"+ DESCRIPTION({Uri.EscapeDataString(transition.Description.Trim(TrimChars))})");
                 }
 
                 sb.Append(";");
@@ -630,7 +630,7 @@ namespace Welrodex.App.Model
         }
         private string Decode(string? input)
         {
-            return input?.Replace("[plus]", "+").Replace("[minus]", "+").Replace("[multiply]", "+").Replace("[divide]", "+").Replace("{", "(").Replace("}", ")") ?? "";
+            return input?.Replace("[plus]", "+").Replace("[minus]", "-").Replace("[multiply]", "*").Replace("[divide]", "/").Replace("{", "(").Replace("}", ")") ?? "";
         }
         
         /// <summary>

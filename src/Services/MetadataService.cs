@@ -1,4 +1,3 @@
-using Welrodex.App.Model.Model;
 using Welrodex.Model;
 
 namespace Welrodex.App.Model.Services;

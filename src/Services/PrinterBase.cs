@@ -1,5 +1,4 @@
 using Welrodex.App.Model.Helpers;
-using Welrodex.App.Model.Model;
 using Welrodex.App.Model.Validators;
 using Welrodex.Model;
 using Welrodex.Model.Helpers;
