@@ -57,7 +57,7 @@ public class WorkflowItemTests
     {
         var timestamp = new TimestampProperty();
         timestamp.SetTypedValue("2024-01-02T03:04");
-        Assert.Equal(new DateTimeOffset(2024, 1, 2, 3, 4, 0, DateTimeOffset.Now.Offset).ToUnixTimeSeconds(), timestamp.GetSeconds());
+        Assert.Equal(new DateTimeOffset(new DateTime(2024, 1, 2, 3, 4, 0)).ToUnixTimeSeconds(), timestamp.GetSeconds());
         timestamp.SetTypedValue("1700000000");
         Assert.Equal(1_700_000_000m, timestamp.GetTypedValue());
 
