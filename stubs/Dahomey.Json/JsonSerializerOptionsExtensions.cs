@@ -15,7 +15,7 @@ namespace Dahomey.Json
         /// </summary>
         public static JsonSerializerOptions SetupExtensions(this JsonSerializerOptions options)
         {
-            var registry = Registries.GetValue(options, _ => new DiscriminatorConventionRegistry());
+            var registry = options.GetDiscriminatorConventionRegistry();
             options.TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { registry.Apply } };
             return options;
         }
