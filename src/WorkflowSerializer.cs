@@ -282,7 +282,7 @@ namespace Welrodex.App.Model
                         // Substring(5) drops the leading "call(". Each parameter is "external =
                         // local", and the local name is resolved among caller-address-aware
                         // workflow properties.
-                        List<ParameterMap> parameterMaps = routeParts[^1].Substring(5).Trim(TrimChars).Split(",")
+                        List<ParameterMap> parameterMaps = routeParts[^1].Substring(5).Trim(TrimChars).Split(",", StringSplitOptions.RemoveEmptyEntries)
                         .Select(x => (x.Split("=")[0], x.Split("=")[1]))
                         .Select(x => (x.Item1.Trim(TrimChars), x.Item2.Trim(TrimChars)))
                         .Select(data => (data.Item1, FindWorkflowRoute(data.Item2)))

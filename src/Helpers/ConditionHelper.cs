@@ -74,6 +74,7 @@ namespace Welrodex.App.Model.Helpers
             return DynamicExpressionParser.ParseLambda(new ParsingConfig
                 {
                     ResolveTypesBySimpleName = true,
+                    AllowEqualsAndToStringMethodsOnObject = true,
                     CustomTypeProvider = new TestCustomTypesProvider()
                 },
                 parameterExpressions.ToArray(),

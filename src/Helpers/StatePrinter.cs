@@ -240,25 +240,13 @@ namespace Welrodex.App.Model.Helpers
             IPrinterDialect dialect, 
             IList<Workflow> externalWorkflows, 
             IList<Property> parameters, 
-            Property target) => dialect?.TranslateMethodCall(Object.Print(strategy, dialect, externalWorkflows, parameters, target), MethodName) ?? base.Print(strategy, dialect, externalWorkflows, parameters, target);
+            Property target) => dialect?.TranslateMethodCall(Object.Print(strategy, dialect, externalWorkflows, parameters, target), MethodName) ?? Object.Print(strategy, dialect, externalWorkflows, parameters, target) + "." + MethodName + "()";
 
         public override IEnumerator<ConditionBase> GetEnumerator()
         {
-            // With a dialect the call is yielded whole so the dialect can translate it; without
-            // one it is spelled out as the object followed by ".Name()".
-            if (Dialect != null)
-            {
-                yield return this;
-            }
-            else
-            {
-                yield return Object;
-
-                yield return new BracketCondition
-                {
-                    Bracket = "." + MethodName + "()"
-                };
-            }
+            // The call is yielded whole so the dialect can translate it; without one it is
+            // spelled out as the object followed by ".Name()", with no space between them.
+            yield return this;
         }
     }
 

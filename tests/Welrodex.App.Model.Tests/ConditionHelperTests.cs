@@ -24,6 +24,16 @@ public class ConditionHelperTests
     }
 
     [Fact]
+    public void AToStringCallInAValidationReadFromASpecPrintsRawAndForTheCompiler()
+    {
+        var workflow = Specs.Plain("Quantity : integer(),\nName : string(),", "'' => 'Open' : Create (Name) + VALIDATION(Check = Quantity.ToString() != Name);");
+        var condition = ConditionHelper.ToConditions(workflow.Transitions[0].Validations[0], workflow, new List<Workflow>(), null!);
+
+        Assert.Equal("Quantity.ToString() != Name", condition.Print(ConditionPrintStrategy.Raw, null!, new List<Workflow>(), null!, null!));
+        Assert.Equal("item.quantity.ToString() != item.name", condition.Print(ConditionPrintStrategy.Compiler, null!, new List<Workflow>(), null!, null!));
+    }
+
+    [Fact]
     public void Print_NamesOwnGlobalAndOtherFlowsPropertiesByStrategy()
     {
         const string condition = "Nft owner == caller && Fee < Customer Flow Score";

@@ -81,6 +81,17 @@ public class WorkflowSerializerTests
     }
 
     [Fact]
+    public void Rpc_WithNoParametersReadsBackAndIsWrittenTheSame()
+    {
+        var workflow = Specs.Plain(transitions: "'Open' => 'Closed' : Close () + RPC(Condition=,Route=HardHatLocal.Evm.0xabc.crm.Ping.call());");
+
+        Assert.Empty(Assert.Single(workflow.Transitions[0].Rpc).Parameters);
+        var text = new WorkflowSerializer().Serialize(workflow);
+        Assert.Contains("RPC(Condition=,Route=HardHatLocal.Evm.0xabc.crm.Ping.call())", text);
+        Assert.Equal(text, new WorkflowSerializer().Serialize(Specs.Read(text)));
+    }
+
+    [Fact]
     public void Payments_KeepEachFundsOriginAndTheWorkflowAddresses()
     {
         var workflow = Specs.Plain("Buyer : address(),\nPrice : money(),",
