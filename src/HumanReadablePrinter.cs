@@ -186,7 +186,7 @@ public class HumanReadablePrinter : PrinterBase
             }
 
             //If the transition has parameters, write those down
-            if (transition.Properties.Count > 0)
+            if (transition.Properties.Count > 0 || transition.FromState != null)
             {
                 fullOutput.AppendLine("#### Transition Parameters");
                 fullOutput.AppendLine(
@@ -194,8 +194,7 @@ public class HumanReadablePrinter : PrinterBase
                 fullOutput.AppendLine();
 
                 // Transitions that act on an existing object also take its Id, which is not in
-                // Properties. This whole list is printed only when Properties has at least one
-                // entry.
+                // Properties, so their list is printed even when Properties is empty.
                 if (transition.FromState != null)
                 {
                     fullOutput.AppendLine($"* `Id` (Integer) - {workflow.ObjectName} identifier");

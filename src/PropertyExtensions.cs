@@ -21,7 +21,7 @@ namespace Welrodex.App.Model
                     => int.TryParse(value?.ToString() ?? string.Empty, out var idx) && idx < enumProperty.EnumValues.Count
                         ? enumProperty.EnumValues[idx]
                         : value?.ToString(),
-                TimestampProperty ts => long.TryParse(value.ToString(), out var ticks)
+                TimestampProperty ts => long.TryParse(value?.ToString(), out var ticks)
                     ? DateTimeOffset.FromUnixTimeSeconds(ticks).ToLocalTime().ToString("yyyy-MM-ddTHH:mm:ss")
                     : value,
                 _ => value
@@ -30,7 +30,7 @@ namespace Welrodex.App.Model
             // Status is resolved after the type switch and overrides its result, mapping the
             // stored state id to that state's name, or the raw text when no state matches.
             if (property?.Name == "Status")
-                res = workflow.States.FirstOrDefault(x => x.Id == long.Parse(value?.ToString() ?? 0.ToString()))?.Name ?? value.ToString();
+                res = workflow.States.FirstOrDefault(x => long.TryParse(value?.ToString() ?? 0.ToString(), out var id) && x.Id == id)?.Name ?? value?.ToString();
 
             // Addresses are shortened only when the stored value is a string; other values keep
             // the earlier result.

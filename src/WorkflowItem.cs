@@ -60,7 +60,7 @@ namespace Welrodex.App.Model
             // workflow is known.
             if (property == "status" && Workflow != null)
             {
-                return Workflow.States.FirstOrDefault(x => x.Id == long.Parse(value?.ToString() ?? 0.ToString()))?.Name ?? value.ToString();
+                return Workflow.States.FirstOrDefault(x => long.TryParse(value?.ToString() ?? 0.ToString(), out var id) && x.Id == id)?.Name ?? value.ToString();
             }
             
             if (Workflow != null)
@@ -101,7 +101,7 @@ namespace Welrodex.App.Model
         /// </summary>
         public override IEnumerable<string> GetDynamicMemberNames()
         {
-            foreach (var prop in Workflow.Properties)
+            foreach (var prop in Workflow?.Properties ?? new List<Property>())
             {
                 yield return prop.Name.ToMemberCase();
             }

@@ -271,7 +271,7 @@ namespace Welrodex.App.Model
                     {
                         var match = _rpcRegex.Match(rpc);
                         routeParts = match.Groups["Route"].Value.Split(".");
-                        condition2 = match.Groups["Condition"].Value;
+                        condition2 = Decode(match.Groups["Condition"].Value);
                     }
                     // The route layout is chain.kind.address.project.transition.call(params).
                     // Address may itself contain dots, because it is rebuilt from everything
@@ -597,7 +597,7 @@ namespace Welrodex.App.Model
                     {
                         // The route is written after "Condition=" so that it matches _rpcRegex
                         // when read back.
-                        var rpc = $"+ RPC(Condition={calculation.Condition?.Condition},Route={calculation.SelectedChain}.{calculation.SelectedBlockchainKind}.{calculation.Address}.{MemberHelper.GetUrl(calculation.ExternalWorkflow.ProjectName)}.{calculation.ExternalTransition.Name}.call({string.Join(", ", calculation.Parameters.Select(p => p.ExternalParameter.Name + " = " + p.Property.Name))}))";
+                        var rpc = $"+ RPC(Condition={Encode(calculation.Condition?.Condition)},Route={calculation.SelectedChain}.{calculation.SelectedBlockchainKind}.{calculation.Address}.{MemberHelper.GetUrl(calculation.ExternalWorkflow.ProjectName)}.{calculation.ExternalTransition.Name}.call({string.Join(", ", calculation.Parameters.Select(p => p.ExternalParameter.Name + " = " + p.Property.Name))}))";
                         sb.Append(rpc);
                     }
                 }

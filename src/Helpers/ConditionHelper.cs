@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Linq.Dynamic.Core;
 using System.Linq.Expressions;
 using System.Linq.Dynamic.Core.CustomTypeProviders;
@@ -69,8 +71,9 @@ namespace Welrodex.App.Model.Helpers
                 }
             }
 
-            // Every space is stripped before parsing, so multi-word names reach the parser only in
-            // their joined member-case form, and spaces inside string literals are lost too.
+            // Spaces outside string literals are stripped before parsing, so multi-word names reach
+            // the parser only in their joined member-case form; the word operators and, or and not
+            // keep a space on each side.
             return DynamicExpressionParser.ParseLambda(new ParsingConfig
                 {
                     ResolveTypesBySimpleName = true,
@@ -79,7 +82,8 @@ namespace Welrodex.App.Model.Helpers
                 },
                 parameterExpressions.ToArray(),
                 returnType,
-                condition.Condition.Replace(" ", ""));
+                Regex.Replace(condition.Condition, @"""(?:[^""\\]|\\.)*""|\b(and|or|not)\b| ",
+                    m => m.Value == " " ? "" : m.Groups[1].Success ? " " + m.Value + " " : m.Value));
         }
 
         /// <summary>
@@ -313,8 +317,8 @@ namespace Welrodex.App.Model.Helpers
                 {
                     // Any non-string, non-bool constant must print as a decimal; for example an
                     // int 5 becomes "5", while a null or non-numeric value throws.
-                    var number = decimal.Parse(constant.Value.ToString());
-                    value = number.ToString();
+                    var number = decimal.Parse(Convert.ToString(constant.Value, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+                    value = number.ToString(CultureInfo.InvariantCulture);
                 }
 
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq.Expressions;
 using Welrodex.App.Model;
 using Welrodex.App.Model.Helpers;
@@ -31,6 +32,8 @@ public class ConditionHelperTests
 
         Assert.Equal("Quantity.ToString() != Name", condition.Print(ConditionPrintStrategy.Raw, null!, new List<Workflow>(), null!, null!));
         Assert.Equal("item.quantity.ToString() != item.name", condition.Print(ConditionPrintStrategy.Compiler, null!, new List<Workflow>(), null!, null!));
+        var translated = ConditionHelper.ToConditions(workflow.Transitions[0].Validations[0], workflow, new List<Workflow>(), new EnglishDialect());
+        Assert.Equal("Quantity.ToString() != Name", translated.Print(ConditionPrintStrategy.Raw, null!, new List<Workflow>(), null!, null!));
     }
 
     [Fact]
@@ -51,6 +54,7 @@ public class ConditionHelperTests
         Assert.Equal("Price > now ? True : False", Print("Price > now ? true : false", ConditionPrintStrategy.Raw).Replace("( ", "").Replace(" )", ""));
         Assert.Equal("Validate.NotEmpty( Name )", Print("Validate.NotEmpty(Name)", ConditionPrintStrategy.Raw));
         Assert.Equal("Name == \"x\"", Print("Name == \"x\"", ConditionPrintStrategy.Raw));
+        Assert.Equal("( Price > 10 ) && ( Name == \"x y\" )", Print("Price > 10 and Name == \"x y\"", ConditionPrintStrategy.Raw));
         Assert.Equal(string.Empty, Print(" ", ConditionPrintStrategy.Raw));
     }
 
@@ -62,6 +66,21 @@ public class ConditionHelperTests
         Assert.Equal("workflow balance > random value", Print("workflowbalance > randomvalue", ConditionPrintStrategy.Raw, dialect));
         Assert.Equal("Name == empty", Print("Name == empty", ConditionPrintStrategy.Raw, dialect));
         Assert.Equal("True", Print("true", ConditionPrintStrategy.Compiler, dialect));
+    }
+
+    [Fact]
+    public void Print_WritesFractionsWithAPointUnderAnyCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Assert.Equal("Price > 1.5", Print("Price > 1.5", ConditionPrintStrategy.Raw));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -29,6 +29,9 @@ public class WorkflowItemTests
         Assert.Equal("Order 7", workflowItem.GetName());
         Assert.Equal(new BigInteger(7), workflowItem.GetId());
         Assert.Contains("nftOwner", workflowItem.GetDynamicMemberNames());
+        item.status = "late";
+        Assert.Equal("late", workflowItem.GetString("status"));
+        item.status = "2";
 
         Assert.Equal(2, Order.SetActiveStatus(workflowItem));
         Assert.True(Order.States[1].IsActive());
@@ -48,6 +51,9 @@ public class WorkflowItemTests
         Assert.Equal("5", Order.FindProperty("Kind").Format(Order, "5"));
         Assert.Equal("9", Order.FindProperty("Status").Format(Order, "9"));
         Assert.Equal("Open", Order.FindProperty("Status").Format(Order, 1));
+        Assert.Equal("late", Order.FindProperty("Status").Format(Order, "late"));
+        Assert.Null(Order.FindProperty("Status").Format(Order, null));
+        Assert.Null(Order.FindProperty("Due").Format(Order, null));
         Assert.Equal("0x12", Order.FindProperty("Nft owner").Format(Order, "0x12"));
         Assert.Equal(42, ((Property?)null).Format(Order, 42));
     }

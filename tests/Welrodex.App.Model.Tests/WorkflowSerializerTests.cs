@@ -81,7 +81,7 @@ public class WorkflowSerializerTests
     }
 
     [Fact]
-    public void Rpc_WithNoParametersReadsBackAndIsWrittenTheSame()
+    public void Rpc_WithNoParametersOrWithOperatorsInItsConditionReadsBackAndIsWrittenTheSame()
     {
         var workflow = Specs.Plain(transitions: "'Open' => 'Closed' : Close () + RPC(Condition=,Route=HardHatLocal.Evm.0xabc.crm.Ping.call());");
 
@@ -89,6 +89,9 @@ public class WorkflowSerializerTests
         var text = new WorkflowSerializer().Serialize(workflow);
         Assert.Contains("RPC(Condition=,Route=HardHatLocal.Evm.0xabc.crm.Ping.call())", text);
         Assert.Equal(text, new WorkflowSerializer().Serialize(Specs.Read(text)));
+
+        workflow.Transitions[0].Rpc[0].Condition = new PropertyCalculation { Property = new BooleanProperty { Name = "-" }, Condition = "(count + 1) > 2" };
+        Assert.Equal("(count + 1) > 2", Specs.Read(new WorkflowSerializer().Serialize(workflow)).Transitions[0].Rpc[0].Condition.Condition);
     }
 
     [Fact]
@@ -122,11 +125,12 @@ public class WorkflowSerializerTests
     public void RoundTrip_KeepsNoInterfacesAndAMarkedUpDescription()
     {
         var workflow = Specs.Plain(transitions: "'' => 'Open' : Create (Name) + DESCRIPTION(Tom & \"Jerry\" <3);");
+        workflow.Transitions[0].Description += "; 1+1";
 
         var reread = Specs.Read(new WorkflowSerializer().Serialize(workflow));
 
         Assert.Empty(reread.Interfaces);
-        Assert.Equal("Tom & \"Jerry\" <3", reread.Transitions[0].Description);
+        Assert.Equal("Tom & \"Jerry\" <3; 1+1", reread.Transitions[0].Description);
     }
 
     [Fact]
