@@ -4,7 +4,7 @@ using Welrodex.Model;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 14: accounts.
+/// Tests for accounts.
 /// </summary>
 public class AccountTests
 {

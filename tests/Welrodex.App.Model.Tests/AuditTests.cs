@@ -4,7 +4,7 @@ using Welrodex.Model;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 10: audits.
+/// Tests for audits.
 /// </summary>
 public class AuditTests
 {

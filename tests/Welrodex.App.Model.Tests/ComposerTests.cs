@@ -4,7 +4,7 @@ using Welrodex.Model;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 13: dapp composer.
+/// Tests for the dapp composer.
 /// </summary>
 public class ComposerTests
 {

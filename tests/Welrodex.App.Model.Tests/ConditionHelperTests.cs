@@ -6,7 +6,7 @@ using Welrodex.App.Model.Helpers;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 3: condition expressions.
+/// Tests for condition expressions.
 /// </summary>
 public class ConditionHelperTests
 {

@@ -4,7 +4,7 @@ using Welrodex.App.Model.Helpers;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 4: diagram layout.
+/// Tests for diagram layout.
 /// </summary>
 public class DiagramDivisorTests
 {

@@ -3,7 +3,7 @@ using Welrodex.App.Model;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 2: Markdown documentation.
+/// Tests for Markdown documentation.
 /// </summary>
 public class HumanReadablePrinterTests
 {

@@ -5,7 +5,7 @@ using Welrodex.Model;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 5: builder catalog.
+/// Tests for the builder catalog.
 /// </summary>
 public class MetadataServiceTests
 {

@@ -6,7 +6,7 @@ using Welrodex.Model.Services;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 7: money and chain features.
+/// Tests for money and chain features.
 /// </summary>
 public class MoneyTests
 {

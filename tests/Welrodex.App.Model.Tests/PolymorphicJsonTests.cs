@@ -6,7 +6,7 @@ using Welrodex.Model;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 12: polymorphic JSON.
+/// Tests for polymorphic JSON.
 /// </summary>
 public class PolymorphicJsonTests
 {

@@ -3,7 +3,7 @@ using Welrodex.App.Model;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 9: cross-workflow links.
+/// Tests for cross-workflow links.
 /// </summary>
 public class RelatedWorkflowTests
 {

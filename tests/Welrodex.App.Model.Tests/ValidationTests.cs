@@ -4,7 +4,7 @@ using Welrodex.App.Model;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 11: model validation.
+/// Tests for model validation.
 /// </summary>
 public class ValidationTests
 {

@@ -5,7 +5,7 @@ using Welrodex.App.Model;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 8: items and display values.
+/// Tests for items and display values.
 /// </summary>
 public class WorkflowItemTests
 {

@@ -4,7 +4,7 @@ using Welrodex.Model;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 6: metadata and workflow in step.
+/// Tests for metadata and workflow in step.
 /// </summary>
 public class WorkflowMetadataTests
 {

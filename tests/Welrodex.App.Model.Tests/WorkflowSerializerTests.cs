@@ -3,7 +3,7 @@ using Welrodex.App.Model;
 namespace Welrodex.App.Model.Tests;
 
 /// <summary>
-/// Job 1: spec import and export.
+/// Tests for spec import and export.
 /// </summary>
 public class WorkflowSerializerTests
 {
