@@ -138,7 +138,7 @@ namespace Welrodex.App.Model
     [JsonDiscriminator("WidgetLayoutItem")]
     public class WidgetLayoutItem : LayoutItem
     {
-        private string _workflowProjectName;
+        private string _workflowUrl;
         private Workflow _workflow;
 
         public WidgetRegistration Widget { get; set; }
@@ -163,8 +163,8 @@ namespace Welrodex.App.Model
         /// </summary>
         public string WorkflowUrl 
         { 
-            get => Workflow?.Url ?? _workflowProjectName; 
-            set => _workflowProjectName = value;
+            get => Workflow?.Url ?? _workflowUrl; 
+            set => _workflowUrl = value;
         }
 
         public Page GetLoadButtonLink()

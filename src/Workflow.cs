@@ -257,10 +257,10 @@ namespace Welrodex.App.Model
 				.Where(x => !string.IsNullOrWhiteSpace(x.ExternalWorkflow?.ProjectName) && 
 				            !string.IsNullOrWhiteSpace(x.ExternalTransition?.Name)))
 			{
-				var related1 = related.FirstOrDefault(x => x.Url == rpc.ExternalWorkflow!.ProjectName);
-				if (related1 != null)
+				var relatedWorkflow = related.FirstOrDefault(x => x.Url == rpc.ExternalWorkflow!.ProjectName);
+				if (relatedWorkflow != null)
 				{
-					rpc.ExternalWorkflow = related1;
+					rpc.ExternalWorkflow = relatedWorkflow;
 					rpc.ExternalTransition = rpc.ExternalWorkflow.Transitions
 						.FirstOrDefault(x => x.Name == rpc.ExternalTransition!.Name);
 

@@ -32,14 +32,14 @@ namespace Welrodex.App.Model
         /// </summary>
         public BigInteger GetCurrencyDecimals(Currency currency, bool isReverse = false)
         {
-            var cocurrencyDecimals = currency?.Decimals ?? GetDefault();
+            var currencyDecimals = currency?.Decimals ?? GetDefault();
             if (!SupportsBigNumPayments)
             {
                 if (isReverse)
                 {
                     // Negative when the currency has under 6 decimals, which BigInteger.Pow
                     // rejects.
-                    return BigInteger.Pow(10, cocurrencyDecimals-6);
+                    return BigInteger.Pow(10, currencyDecimals-6);
                 }
                 else
                 {
@@ -54,7 +54,7 @@ namespace Welrodex.App.Model
                 }
                 else
                 {
-                    return BigInteger.Pow(10, cocurrencyDecimals);
+                    return BigInteger.Pow(10, currencyDecimals);
                 }
             }
         }

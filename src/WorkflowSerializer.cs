@@ -255,7 +255,7 @@ namespace Welrodex.App.Model
                     {
                         //Note: SetValues may set properties on workflow, so this must happen before assigning transition to workflow
                         type.SetValues(workflow, transitionEventProperties);
-                        transitionEvents.Add(type!);
+                        transitionEvents.Add(type);
                     }
                 }
 
@@ -264,14 +264,14 @@ namespace Welrodex.App.Model
                 foreach (string rpc in rpcs)
                 {
                     string[] routeParts = rpc.Split(".");
-                    string? condition2 = null;
+                    string? rpcCondition = null;
                     // A route may be prefixed with "Condition=...,". Without that prefix, the
                     // whole text is taken as the route.
                     if (_rpcRegex.IsMatch(rpc))
                     {
                         var match = _rpcRegex.Match(rpc);
                         routeParts = match.Groups["Route"].Value.Split(".");
-                        condition2 = Decode(match.Groups["Condition"].Value);
+                        rpcCondition = Decode(match.Groups["Condition"].Value);
                     }
                     // The route layout is chain.kind.address.project.transition.call(params).
                     // Address may itself contain dots, because it is rebuilt from everything
@@ -297,7 +297,7 @@ namespace Welrodex.App.Model
                             SelectedBlockchainKind= Enum.Parse<BlockchainKind>(routeParts[1]),
                             Address = string.Join('.', routeParts[2..^3]),
                             Parameters = parameterMaps,
-                            Condition = string.IsNullOrWhiteSpace(condition2) ? null : new PropertyCalculation{Property = new BooleanProperty{Name="-"}, Condition = condition2}
+                            Condition = string.IsNullOrWhiteSpace(rpcCondition) ? null : new PropertyCalculation{Property = new BooleanProperty{Name="-"}, Condition = rpcCondition}
                         };
                         transitionMaps.Add(transitionMap);
                     }
@@ -593,19 +593,19 @@ namespace Welrodex.App.Model
                 //RPC
                 if (transition.Rpc.Any())
                 {
-                    foreach (var calculation in transition.Rpc.Where(x => x?.ExternalTransition != null && x.ExternalWorkflow != null && x.Parameters.All(p=>p.Property != null && p.ExternalParameter != null)))
+                    foreach (var transitionMap in transition.Rpc.Where(x => x?.ExternalTransition != null && x.ExternalWorkflow != null && x.Parameters.All(p=>p.Property != null && p.ExternalParameter != null)))
                     {
                         // The route is written after "Condition=" so that it matches _rpcRegex
                         // when read back.
-                        var rpc = $"+ RPC(Condition={Encode(calculation.Condition?.Condition)},Route={calculation.SelectedChain}.{calculation.SelectedBlockchainKind}.{calculation.Address}.{MemberHelper.GetUrl(calculation.ExternalWorkflow.ProjectName)}.{calculation.ExternalTransition.Name}.call({string.Join(", ", calculation.Parameters.Select(p => p.ExternalParameter.Name + " = " + p.Property.Name))}))";
+                        var rpc = $"+ RPC(Condition={Encode(transitionMap.Condition?.Condition)},Route={transitionMap.SelectedChain}.{transitionMap.SelectedBlockchainKind}.{transitionMap.Address}.{MemberHelper.GetUrl(transitionMap.ExternalWorkflow.ProjectName)}.{transitionMap.ExternalTransition.Name}.call({string.Join(", ", transitionMap.Parameters.Select(p => p.ExternalParameter.Name + " = " + p.Property.Name))}))";
                         sb.Append(rpc);
                     }
                 }
             
                 //Events
-                foreach (var calculation in transition.Events)
+                foreach (var transitionEvent in transition.Events)
                 {
-                    sb.Append($"+ EVENT({string.Join(",", calculation.GetValues().Select(x => x.Key + "=" + x.Value))})");
+                    sb.Append($"+ EVENT({string.Join(",", transitionEvent.GetValues().Select(x => x.Key + "=" + x.Value))})");
                 }
 
                 //Description

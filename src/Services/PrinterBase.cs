@@ -26,7 +26,7 @@ public abstract class PrinterBase
     /// Calculations are handled first, then validations. Entries with no property or a blank
     /// condition are skipped.
     /// </summary>
-    protected (List<string> individualLines, List<string> validationLines, List<string> itemLines, string local, string global, List<string> externalFlows, bool containsValidation) ProcessCalculatedFields(
+    protected (List<string> validationLines, List<string> itemLines, List<string> externalCalculations, string local, string global, List<string> externalFlows, bool containsValidation) ProcessCalculatedFields(
         Workflow workflow, Workflow[] externalWorkflows, Transition transition)
     {
 
