@@ -47,41 +47,36 @@ public class AuditItem
         quantity = quantity ?? Quantity;
         if (quantity <= 0) return 0;
 
-        var price = this;
-
-        if (price != null)
+        if (Cost != null)
         {
-            if (price.Cost != null)
-            {
-                // Fixed cost times quantity: a cost of 200 with quantity 3 gives 600.
-                return price.Cost.Value * quantity.Value;
-            }
+            // Fixed cost times quantity: a cost of 200 with quantity 3 gives 600.
+            return Cost.Value * quantity.Value;
+        }
 
-            if (price.LocPercentage != null)
-            {
-                // Charges a share of the summed cost of the IsLoc items. With LOC items totalling
-                // 1000 and a LocPercentage of 10, this gives 100 per unit of quantity.
-                return scope.Where(x => x.IsLoc)
-                            .Sum(x => x.GetCost(scope)) * (price.LocPercentage.GetValueOrDefault() / 100M) *
-                       quantity.Value;
-            }
+        if (LocPercentage != null)
+        {
+            // Charges a share of the summed cost of the IsLoc items. With LOC items totalling
+            // 1000 and a LocPercentage of 10, this gives 100 per unit of quantity.
+            return scope.Where(x => x.IsLoc)
+                        .Sum(x => x.GetCost(scope)) * (LocPercentage.GetValueOrDefault() / 100M) *
+                   quantity.Value;
+        }
 
-            // A standard item reaching this point has neither a Cost nor a LocPercentage, so it
-            // throws.
-            if (price.IsStandard)
-            {
-                throw new NotImplementedException("Standard prices can only be wither Loc or have LocPercentage");
-            }
+        // A standard item reaching this point has neither a Cost nor a LocPercentage, so it
+        // throws.
+        if (IsStandard)
+        {
+            throw new NotImplementedException("Standard prices can only be wither Loc or have LocPercentage");
+        }
 
-            if (price.Percentage != null)
-            {
-                // Charges a share of the standard items: standard items totalling 2000 with a
-                // Percentage of 5 give 100 per unit. If an IsStandard item used Percentage,
-                // GetCost would recurse without end; the throw above blocks that.
-                return scope.Where(x => x.IsStandard)
-                            .Sum(x => x.GetCost(scope)) * (price.Percentage.GetValueOrDefault() / 100M) *
-                       quantity.Value;
-            }
+        if (Percentage != null)
+        {
+            // Charges a share of the standard items: standard items totalling 2000 with a
+            // Percentage of 5 give 100 per unit. If an IsStandard item used Percentage,
+            // GetCost would recurse without end; the throw above blocks that.
+            return scope.Where(x => x.IsStandard)
+                        .Sum(x => x.GetCost(scope)) * (Percentage.GetValueOrDefault() / 100M) *
+                   quantity.Value;
         }
 
         return 0;

@@ -36,8 +36,7 @@ namespace Welrodex.App.Model
             // the earlier result.
             if (property is AddressProperty)
             {
-                var val = value as string;
-                if (val != null)
+                if (value is string val)
                 {
                     res = AddressProperty.FormatAddress(val);
                 }

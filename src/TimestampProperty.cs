@@ -52,8 +52,7 @@ namespace Welrodex.App.Model
             else
             {
                 // Text that is neither a timestamp nor an integer throws.
-                var parsedLong = long.Parse(value);
-                return parsedLong;
+                return long.Parse(value);
             }
 
         }

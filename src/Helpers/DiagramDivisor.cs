@@ -103,19 +103,6 @@ namespace Welrodex.App.Model.Helpers
                 Start = x.MinAndMax.Min(),
                 End = x.MinAndMax.Max()
             })
-            .Select(x => new
-            {
-                Page = x.Page,
-                Widget = x.Widget,
-                Button = x.Button,
-                FromStateNr = x.FromStateNr,
-                Transition = x.Transition,
-                NextPage = x.NextPage,
-                ToStateNr = x.ToStateNr,
-                MinAndMax = x.MinAndMax,
-                Start = x.Start,
-                End = x.End
-            })
             // calculate lengths
             .Select(x => new
             {
@@ -173,7 +160,7 @@ namespace Welrodex.App.Model.Helpers
 
                         // Load buttons are labelled with the widget name and the button title;
                         // other buttons use the transition name.
-                        var text = (tran.Button as WidgetLoadButton) is WidgetLoadButton lb
+                        var text = tran.Button is WidgetLoadButton lb
                             ? $"{tran.Widget.Widget.Name} {lb.Title}"
                             : tran.Transition.TransitionName;
 
