@@ -22,7 +22,7 @@ namespace Welrodex.App.Model
                         ? enumProperty.EnumValues[idx]
                         : value?.ToString(),
                 TimestampProperty ts => long.TryParse(value?.ToString(), out var ticks)
-                    ? DateTimeOffset.FromUnixTimeSeconds(ticks).ToLocalTime().ToString("yyyy-MM-ddTHH:mm:ss")
+                    ? DateTimeOffset.FromUnixTimeSeconds(ticks).ToLocalTime().ToString(ModelConstants.DateTimeFormat)
                     : value,
                 _ => value
             };

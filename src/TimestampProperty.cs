@@ -46,7 +46,7 @@ namespace Welrodex.App.Model
             {
                 // No culture or offset is given. The parse uses the current culture and the local
                 // offset, so the same text can give different seconds on different hosts.
-                var t = System.DateTimeOffset.ParseExact(value, new[] { "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-ddTHH:mm" }, null, System.Globalization.DateTimeStyles.None);
+                var t = System.DateTimeOffset.ParseExact(value, new[] { ModelConstants.DateTimeFormat, "yyyy-MM-ddTHH:mm" }, null, System.Globalization.DateTimeStyles.None);
                 return t.ToUnixTimeSeconds();
             }
             else
